@@ -1,0 +1,7 @@
+namespace Siemens.VirtualPlatform.Middleware.VMxIOMCPViewlet
+{
+    public interface IVMxIOMCPRotarySwitchElement : IVMxIOMCPInputElement
+    {
+        byte Value { get; set; }
+    }
+}
