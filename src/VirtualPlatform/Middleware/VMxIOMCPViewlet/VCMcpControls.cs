@@ -8,9 +8,11 @@ using Siemens.VirtualPlatform.Common.VMxIOMCPViewlet;
 
 namespace Siemens.VirtualPlatform.Middleware.VMxIOMCPViewlet
 {
+    // The panel's controls, built in code. Each runs its loaded command with itself, so the view
+    // model can bind it to its element.
+
     /// <summary>
-    /// The panel's controls, built in code. Each runs its loaded command with itself, so the view
-    /// model can bind it to its element.
+    /// The lamp of an LED or of a key with a lamp inside.
     /// </summary>
     internal static class VCMcpLamp
     {
