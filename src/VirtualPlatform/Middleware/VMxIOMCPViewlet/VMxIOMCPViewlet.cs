@@ -77,7 +77,7 @@ namespace Siemens.VirtualPlatform.Middleware.VMxIOMCPViewlet
                 // here; the panel keeps its current layout.
                 if(!parseResult.Succeeded)
                 {
-                    VCTracer.Trace(SAF.Libraries.Infrastructure.BTrace.SLBTraceLevelProvider.Err(), "error parsing mcp type: {0}");
+                    VCTracer.Text(SAF.Libraries.Infrastructure.BTrace.SLBTraceLevelProvider.Err(), "error parsing mcp type: {0}", result.Value);
                     return false;
                 }
                 
