@@ -563,21 +563,21 @@ namespace Siemens.VirtualPlatform.Middleware.VMxIOMCPViewlet
 
         private void OnLedLoadedCommand(object sender)
         {
-            VCMcpLed battButton = sender as VCMcpLed;
-            if (battButton == null)
+            VCMcpLed led = sender as VCMcpLed;
+            if (led == null)
             {
                 VCTracer.Trace(SLBTraceLevelProvider.Err(), "Can't access led!");
                 return;
             }
 
-            IVCResult<BindingBase> registerResult = RegisterLed(battButton.Identity);
+            IVCResult<BindingBase> registerResult = RegisterLed(led.Identity);
             if (!registerResult.Succeeded)
             {
                 VCTracer.Trace(SLBTraceLevelProvider.Err(), "Failed to register led!");
                 return;
             }
 
-            battButton.SetBinding(VCMcpLed.StateProperty, registerResult.Value);
+            led.SetBinding(VCMcpLed.StateProperty, registerResult.Value);
         }
 
         private void OnRotarySwitchControlLoadedCommand(object sender)
