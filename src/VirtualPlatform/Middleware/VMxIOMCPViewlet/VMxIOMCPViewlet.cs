@@ -101,11 +101,11 @@ namespace Siemens.VirtualPlatform.Middleware.VMxIOMCPViewlet
             catch(ArgumentNullException e){
                     VCTracer.Text(SAF.Libraries.Infrastructure.BTrace.SLBTraceLevelProvider.Err(), "error parsing mcp type: {0}", e.ToString());
             }
-            catch(FormatException f){
-                    VCTracer.Text(SAF.Libraries.Infrastructure.BTrace.SLBTraceLevelProvider.Err(), "error parsing mcp type: {0}", f.ToString());
+            catch(FormatException e){
+                    VCTracer.Text(SAF.Libraries.Infrastructure.BTrace.SLBTraceLevelProvider.Err(), "error parsing mcp type: {0}", e.ToString());
             }
-            catch(OverflowException g){
-                    VCTracer.Text(SAF.Libraries.Infrastructure.BTrace.SLBTraceLevelProvider.Err(), "error parsing mcp type: {0}", g.ToString());
+            catch(OverflowException e){
+                    VCTracer.Text(SAF.Libraries.Infrastructure.BTrace.SLBTraceLevelProvider.Err(), "error parsing mcp type: {0}", e.ToString());
             }
 
             return new VCResult<byte>();
